@@ -1,0 +1,82 @@
+using System;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace MobileFramework
+{
+    public class GenericHelper
+    {
+        private const string EncryptionKey = "ENCRYPTION_KEY_PLACEHOLDER";
+
+        public static string QueryStringEncrypt(string stringToEncrypt)
+        {
+            try
+            {
+                TripleDESCryptoServiceProvider DES = new TripleDESCryptoServiceProvider();
+                MD5CryptoServiceProvider hashMD5 = new MD5CryptoServiceProvider();
+                byte[] byteHash, byteBuff;
+
+                String strTempKey = EncryptionKey;
+                byteHash = hashMD5.ComputeHash(System.Text.Encoding.ASCII.GetBytes(strTempKey));
+                hashMD5 = null;
+                DES.Key = byteHash;
+                DES.Mode = CipherMode.ECB;
+
+                byteBuff = System.Text.Encoding.ASCII.GetBytes(stringToEncrypt);
+                return Convert.ToBase64String(DES.CreateEncryptor().TransformFinalBlock(byteBuff, 0, byteBuff.Length));
+            }
+            catch (Exception ex)
+            {
+                return ex.Message;
+            }
+        }
+
+        public static string QueryStringDecrypt(string stringToDecrypt)
+        {
+            int inputByteArrayLength = stringToDecrypt.Length;
+            try
+            {
+                TripleDESCryptoServiceProvider DES = new TripleDESCryptoServiceProvider();
+                MD5CryptoServiceProvider hashMD5 = new MD5CryptoServiceProvider();
+                byte[] byteHash, byteBuff;
+
+                String strTempKey = EncryptionKey;
+                byteHash = hashMD5.ComputeHash(System.Text.Encoding.ASCII.GetBytes(strTempKey));
+                hashMD5 = null;
+                DES.Key = byteHash;
+                DES.Mode = CipherMode.ECB;
+
+                byteBuff = Convert.FromBase64String(stringToDecrypt);
+                string plaintext = Encoding.ASCII.GetString(DES.CreateDecryptor().TransformFinalBlock(byteBuff, 0, byteBuff.Length));
+                DES = null;
+                return plaintext;
+            }
+            catch (Exception ex)
+            {
+                return ex.Message;
+            }
+        }
+
+        public static string URLSafeEncoder(string url)
+        {
+            if (url != null)
+                return url.Replace("=", "~").Replace("+", "_").Replace("/", "|");
+            else
+                return "";
+        }
+
+        public static string URLSafeDecoder(string url)
+        {
+            if (url != null)
+                return url.Replace("|", "/").Replace("_", "+").Replace("~", "=");
+            else
+                return "";
+        }
+
+        public static string ServiceEncrypt(string data)
+        {
+            return URLSafeEncoder(QueryStringEncrypt(data));
+        }
+
+    }
+}

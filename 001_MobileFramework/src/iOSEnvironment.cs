@@ -1,0 +1,6 @@
+namespace MobileFramework
+{
+    public class iOSEnvironment
+    {
+    }
+}
