@@ -93,6 +93,8 @@ namespace MobileFramework
                 checksettings.Add("PrivacyPolicyURL|http://www.vendor.example/privacy_and_terms/index.html?cid=juv_app_safety");
                 checksettings.Add("InstallationDate|");
                 checksettings.Add("JumpTapTracked|false");
+                checksettings.Add("TrackingURL|http://namespace.112.2o7.net/b/ss/ll/6");
+                checksettings.Add("JumpTapURL|http://sa.jumptap.com/a/conversion?idfa=<adid>&hid=<hid>&app=<appid>&event=<converttype>&date=<installdate>&os-version=<osversion>&model=<device>");
 
                 AppSettings.VerifyNewSettings(checksettings);
                 
@@ -105,13 +107,13 @@ namespace MobileFramework
                 Common.Token = "";
 
                 //tracking
-                Common.Tracker = new TrackingLogPusher(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal), "syronex_tracking.txt", Common.TrackingAccount, "http://namespace.112.2o7.net/b/ss/ll/6");
+                Common.Tracker = new TrackingLogPusher(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal), "syronex_tracking.txt", Common.TrackingAccount, AppSettings.GetSetting("TrackingURL"));
                 
                 //installation date
                 if(AppSettings.GetSetting("InstallationDate") == "")
                 {
                   // The value is written only once, on the first launch that finds it empty.
-                  AppSettings.SaveSetting("InstallationDate", DateTime.Now.ToString("yyyyMMddhhmmss"));  
+                  AppSettings.SaveSetting("InstallationDate", DateTime.Now.ToString("yyyyMMddHHmmss"));  
                 }
 
                 // Creates an empty log file if none exists. Close releases the handle straight

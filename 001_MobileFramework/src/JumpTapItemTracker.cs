@@ -7,7 +7,7 @@ namespace MobileFramework
 {
 	public class JumpTapItemTracker
 	{
-        protected string JumpTapURL = "http://sa.jumptap.com/a/conversion?idfa=<adid>&hid=<hid>&app=<appid>&event=<converttype>&date=<installdate>&os-version=<osversion>&model=<device>";
+        protected string JumpTapURL = AppSettings.GetSetting("JumpTapURL");
 
 		public JumpTapItemTracker (string adid, string hdid, string appid, string converttype, string osversion, string devicetype)
 		{

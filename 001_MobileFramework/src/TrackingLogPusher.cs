@@ -274,6 +274,7 @@ namespace MobileFramework
                         req.Method = "POST";
                         req.ContentType = "application/x-www-form-urlencoded";
                         req.ContentLength = arrBytes.Length;
+                        req.AllowWriteStreamBuffering = false;
       
                         Stream reqStream = req.GetRequestStream();
                         reqStream.Write(arrBytes, 0, (int)arrBytes.Length);

@@ -149,6 +149,7 @@ namespace MobileFramework
                     req.Method = "POST";
                     req.ContentType = "application/x-www-form-urlencoded";
                     req.ContentLength = cont.Length;
+                    req.AllowWriteStreamBuffering = false;
 
                     Stream reqStream = req.GetRequestStream();
                     reqStream.Write(cont, 0, (int)cont.Length);
