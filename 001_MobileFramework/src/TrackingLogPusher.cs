@@ -85,7 +85,7 @@ namespace MobileFramework
             set;
         }
 
-        public void AddPageItem(string pDeviceID, string pChannel, string pPageName, string pTreatmentSelections, string pISIFromPage, string pURLFromPage)
+        public void AddPageItem(string pDeviceID, string pChannel, string pPageName, string pTreatmentSelections, string pISIFromPage = "", string pURLFromPage = "")
         {
             try
             {
@@ -107,7 +107,7 @@ namespace MobileFramework
             }
         }
 
-        public void AddEventItem(string pDeviceID, string pEventName, string pEVar1, string pEVar2, string pEVar3, string pTreatmentSelections, string pISIFromPage, string pURLFromPage)
+        public void AddEventItem(string pDeviceID, string pEventName, string pEVar1, string pEVar2, string pEVar3, string pTreatmentSelections, string pISIFromPage = "", string pURLFromPage = "")
         {
             try
             {

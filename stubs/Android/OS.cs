@@ -1,4 +1,5 @@
-// Stand-in for Android.OS: the one UI thread with its message queue (Looper, Handler), and Bundle.
+// Stand-in for Android.OS: the one UI thread with its message queue (Looper, Handler), Bundle,
+// the build's model and release, and the external storage.
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -21,6 +22,9 @@ namespace Android.OS
         public static Looper MyLooper() { return MainLooper.IsCurrentThread ? MainLooper : null; }
 
         public List<Exception> Crashes { get; } = new List<Exception>();
+
+        /// <summary>When the last action finished.</summary>
+        public DateTime LastActive { get; private set; } = DateTime.UtcNow;
 
         Looper()
         {
@@ -93,7 +97,7 @@ namespace Android.OS
                 }
                 finally
                 {
-                    lock (gate) { running = false; Monitor.PulseAll(gate); }
+                    lock (gate) { running = false; LastActive = DateTime.UtcNow; Monitor.PulseAll(gate); }
                 }
             }
         }
@@ -111,5 +115,37 @@ namespace Android.OS
 
     public class Bundle : Java.Lang.Object
     {
+    }
+
+    public interface IBinder
+    {
+    }
+
+    public class Binder : Java.Lang.Object, IBinder
+    {
+    }
+
+    public static class Build
+    {
+        public static string Model { get { return Android.Runtime.StandIn.Model; } }
+
+        public static class VERSION
+        {
+            public static string Release { get { return Android.Runtime.StandIn.Release; } }
+        }
+    }
+
+    /// <summary>The phone's external storage, always mounted here.</summary>
+    public static class Environment
+    {
+        public const string MediaMounted = "mounted";
+        public static string DirectoryPictures = "Pictures";
+
+        public static string ExternalStorageState { get { return MediaMounted; } }
+
+        public static Java.IO.File GetExternalStoragePublicDirectory(string type)
+        {
+            return new Java.IO.File(System.IO.Path.Combine(Android.Runtime.StandIn.ExternalStorage, type));
+        }
     }
 }

@@ -153,8 +153,7 @@ namespace EldaVio.Fragments
 			}
 			catch (Exception e)
 			{
-				// The logged names differ from this class and method.
-				ErrorHandling.LogError("TreatmentTips", "ToggleTip", e.Message);
+				ErrorHandling.LogError("AskYourDoctorQuestions", "ToggleQuestion", e.Message);
 			}
 		}
         #endregion

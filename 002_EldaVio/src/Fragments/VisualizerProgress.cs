@@ -100,8 +100,8 @@ namespace EldaVio.Fragments
                         // which runs only after RequestVisualizePhoto has returned.
                         byte[] byteTreatmentResult = null;
                         // The progress bar and arrow image are passed in so the request can drive
-                        // them; the three messages and the result bytes come back through ref.
-                        bVisualizerSuccess = WebServiceHandler.RequestVisualizePhoto(Activity, FrameworkModel.VisualizerBeforePhoto, VisualizerProgress.FragmentView.FindViewById<ProgressBar>(Resource.Id.progressTreatment), VisualizerProgress.FragmentView.FindViewById<ImageView>(Resource.Id.imgUploadArrows), ref sMsg1, ref sMsg2, ref sMsg3, ref byteTreatmentResult);
+                        // them; the three messages and the result bytes come back through out.
+                        bVisualizerSuccess = WebServiceHandler.RequestVisualizePhoto(Activity, FrameworkModel.VisualizerBeforePhoto, VisualizerProgress.FragmentView.FindViewById<ProgressBar>(Resource.Id.progressTreatment), VisualizerProgress.FragmentView.FindViewById<ImageView>(Resource.Id.imgUploadArrows), out sMsg1, out sMsg2, out sMsg3, out byteTreatmentResult);
                         // All view changes from here on must run on the UI thread, not the pool
                         // thread.
                         Activity.RunOnUiThread(() =>
