@@ -46,7 +46,7 @@ namespace Android.Widget
         public void SetTextColor(Color color) { textColor = color; }
         public void SetShadowLayer(float radius, float dx, float dy, Color color) { }
 
-        float CharWidth { get { return TextSize * 0.55f; } }
+        float CharWidth { get { return TextSize * 0.6f; } }
         float LineHeight { get { return TextSize * 1.25f; } }
 
         /// <summary>The text wrapped at whole characters to the view's width.</summary>
@@ -61,7 +61,13 @@ namespace Android.Widget
             return lines;
         }
 
-        protected override int MeasureWidth(int available) { return Math.Min(available, (int)Math.Ceiling(Text.Split('\n').Max(l => l.Length) * CharWidth)); }
+        protected override int MeasureWidth(int available)
+        {
+            using (SKFont font = new SKFont(SKTypeface.Default, TextSize))
+            {
+                return Math.Min(available, (int)Math.Ceiling(Text.Split('\n').Max(l => font.MeasureText(l))));
+            }
+        }
         protected override int MeasureHeight(int width) { return (int)Math.Ceiling(Lines(width).Count * LineHeight); }
 
         protected override void OnDraw(Canvas canvas)

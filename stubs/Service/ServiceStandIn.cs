@@ -38,6 +38,7 @@ namespace Service
         }
 
         public string DataFolder { get; private set; }
+        /// <summary>A line for each registration: token|device|apptag|version.</summary>
         public string TokensFile { get { return Path.Combine(DataFolder, "tokens.txt"); } }
         public string MailFile { get { return Path.Combine(DataFolder, "mail.txt"); } }
         public string ErrorLogFile { get { return Path.Combine(DataFolder, "errorlog.txt"); } }
@@ -126,10 +127,8 @@ namespace Service
                     string token = ReadToken(parts[1]);
                     lock (gate)
                     {
-                        if (tokens.Add(token))
-                        {
-                            Append(TokensFile, token + "|" + GenericHelper.URLSafeDecoder(parts[2]) + "|" + parts[3] + "|" + parts[4]);
-                        }
+                        tokens.Add(token);
+                        Append(TokensFile, token + "|" + GenericHelper.URLSafeDecoder(parts[2]) + "|" + parts[3] + "|" + parts[4]);
                     }
                     return "<string>" + token + "</string>";
 

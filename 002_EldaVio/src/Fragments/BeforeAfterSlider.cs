@@ -105,24 +105,23 @@ namespace EldaVio.Fragments
 					case "ultra":
 						FragmentView.FindViewById<TextView>(Resource.Id.lblUltra).Visibility = ViewStates.Visible;
 						break;
-					// The key strings and label names do not match one to one; each case maps as
-					// written.
-					case "marena":
+					// Each band's key shows the label of its patient.
+					case "mara":
 						FragmentView.FindViewById<TextView>(Resource.Id.lblEtirsa).Visibility = ViewStates.Visible;
 						break;
-					case "dora":
+					case "nora":
 						FragmentView.FindViewById<TextView>(Resource.Id.lblLisa).Visibility = ViewStates.Visible;
 						break;
-					case "petra":
+					case "tessa":
 						FragmentView.FindViewById<TextView>(Resource.Id.lblJill).Visibility = ViewStates.Visible;
 						break;
 					case "greta":
 						FragmentView.FindViewById<TextView>(Resource.Id.lblAbbey).Visibility = ViewStates.Visible;
 						break;
-					case "nina":
+					case "wendy":
 						FragmentView.FindViewById<TextView>(Resource.Id.lblLaura).Visibility = ViewStates.Visible;
 						break;
-					case "odile":
+					case "ilse":
 						FragmentView.FindViewById<TextView>(Resource.Id.lblLizette).Visibility = ViewStates.Visible;
 						break;
 				}

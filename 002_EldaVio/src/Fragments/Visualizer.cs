@@ -74,8 +74,8 @@ namespace EldaVio.Fragments
 
 		private void btnFindADoctor_Click(object sender, System.EventArgs e)
 		{
-			FrameworkModel.LocalFindADoctorAction(this, Common.AskDoctorFindADoctorURLData);
-			Common.FindADoctorAction(Common.AskDoctorFindADoctorURLData, Common.DeviceName);
+			FrameworkModel.LocalFindADoctorAction(this, Common.VisualizerFindADoctorURLData);
+			Common.FindADoctorAction(Common.VisualizerFindADoctorURLData, Common.DeviceName);
 
 			// The event passes TrackerPageSelected before it is overwritten, so it carries the
 			// page the click came from. Reordering these lines would send the click page instead.
@@ -163,8 +163,8 @@ namespace EldaVio.Fragments
 		
 		private void btnFindADoctor_Click(object sender, System.EventArgs e)
 		{
-			FrameworkModel.LocalFindADoctorAction(this, Common.AskDoctorFindADoctorURLData);
-			Common.FindADoctorAction(Common.AskDoctorFindADoctorURLData, Common.DeviceName);
+			FrameworkModel.LocalFindADoctorAction(this, Common.VisualizerFindADoctorURLData);
+			Common.FindADoctorAction(Common.VisualizerFindADoctorURLData, Common.DeviceName);
 			
 			// This event is sent before the page name is reassigned, so it records the
 			// confirmation page as its source.

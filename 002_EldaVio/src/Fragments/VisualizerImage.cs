@@ -89,9 +89,8 @@ namespace EldaVio.Fragments
         }
 
         /// <summary>
-        /// Public so VisualizerPhoto can call it before this fragment is shown. Does nothing unless
-        /// the LoadSelectedPhoto flag is set, and clears the flag afterwards so the view is not
-        /// rebuilt on every resume.
+        /// Does nothing unless the LoadSelectedPhoto flag is set, and clears the flag afterwards so
+        /// the view is not rebuilt on every resume.
         /// </summary>
         public void LoadSelectedPhoto()
         {

@@ -135,9 +135,6 @@ namespace EldaVio.Fragments
 
                     //Get the photo and load it and its still image
                     FrameworkModel.LoadSelectedPhoto = true;
-                    // Loads the photo into the screen instance made in InitActivity before that
-                    // screen is pushed.
-                    FrameworkModel.VisualizerImageScreen.LoadSelectedPhoto();                    
 
                     //Transition to the photo screen
                     ((Frame)Activity).PushFragment(FrameworkModel.VisualizerImageScreen);
