@@ -23,10 +23,14 @@ namespace EldaVio.Tests
             Environment.CurrentDirectory = Bundled;
         }
 
+        /// <summary>The app must not have stopped on its UI thread.</summary>
         public override void Dispose()
         {
             Phone.Close();
             base.Dispose();
+            Exception[] crashes = Android.OS.Looper.MainLooper.Crashes.ToArray();
+            Android.OS.Looper.MainLooper.Crashes.Clear();
+            Assert.Empty(crashes);
         }
 
         /// <summary>The first launch, the terms read to the end and accepted.</summary>

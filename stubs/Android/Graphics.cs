@@ -195,7 +195,7 @@ namespace Android.Graphics
         {
             if (bitmap.IsRecycled) { throw new InvalidOperationException("Canvas: trying to use a recycled bitmap"); }
             int saved = SKCanvas.Save();
-            SKCanvas.Concat(ref matrix.Value);
+            SKCanvas.Concat(in matrix.Value);
             using (SKPaint sk = (paint ?? new Paint()).ToSKPaint())
             {
                 SKCanvas.DrawImage(SKImage.FromBitmap(bitmap.Sk), 0, 0, new SKSamplingOptions(SKFilterMode.Linear), sk);

@@ -231,7 +231,7 @@ namespace Android.Views
             {
                 Transformation t = new Transformation();
                 Animation.GetTransformation(System.Environment.TickCount64, t);
-                sk.Concat(ref t.Matrix.Value);
+                sk.Concat(in t.Matrix.Value);
             }
             if (Alpha < 1) { sk.SaveLayer(new SKPaint { Color = SKColors.White.WithAlpha((byte)(Alpha * 255)) }); }
             if (Background != null)
