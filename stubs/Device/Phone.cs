@@ -218,6 +218,7 @@ namespace Device
         {
             PendingResult pending = ActivityStack.Pending;
             if (pending == null || pending.Intent.Action != Intent.ActionChooser) { return false; }
+            if (!File.Exists(photo)) { throw new FileNotFoundException("There is no photo " + photo, photo); }
             string uri = "content://media/external/images/media/" + (StandIn.ContentFiles.Count + 1000);
             StandIn.ContentFiles[uri] = System.IO.Path.GetFullPath(photo);
             ActivityStack.DeliverResult(Result.Ok, new Intent { Data = Android.Net.Uri.Parse(uri) });

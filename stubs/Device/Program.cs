@@ -38,9 +38,11 @@ namespace Device
             string root = "phone-data";
             for (int i = 0; i + 1 < args.Length; i += 2) { if (args[i] == "--root") { root = args[i + 1]; } }
 
+            // File names the user gives are taken from where the phone was started.
+            string here = System.Environment.CurrentDirectory;
+            string serviceData = Path.GetFullPath(Path.Combine(root, "service"));
             Phone phone = new Phone(Path.Combine(root, "phone"), typeof(EldaVio.Resource).Assembly);
             string serviceUrl = ServiceStandIn.BundledServiceUrl(Path.Combine(Android.Runtime.StandIn.AppDirectory, "appSettings.xml"));
-            string serviceData = Path.GetFullPath(Path.Combine(root, "service"));
             ServiceStandIn service = StartService(serviceUrl, serviceData);
 
             Console.WriteLine("Phone storage: " + phone.Root + "; service data: " + serviceData);
@@ -68,8 +70,8 @@ namespace Device
                         case "scroll": done = phone.Scroll(parts[0], int.Parse(parts[1])); break;
                         case "drag": done = phone.Drag(parts[0], F(parts[1]), F(parts[2]), F(parts[3]), F(parts[4])); break;
                         case "pinch": done = phone.Pinch(parts[0], F(parts[1])); break;
-                        case "camera": done = phone.Camera(rest); break;
-                        case "gallery": done = phone.Gallery(rest); break;
+                        case "camera": done = phone.Camera(Path.Combine(here, rest)); break;
+                        case "gallery": done = phone.Gallery(Path.Combine(here, rest)); break;
                         case "cancel": done = phone.Cancel(); break;
                         case "dialog": done = phone.PressDialog(rest); break;
                         case "back": phone.Back(); break;
@@ -82,7 +84,7 @@ namespace Device
                             break;
                         case "wait": System.Threading.Thread.Sleep(int.Parse(rest)); break;
                         case "screen": break;
-                        case "shot": phone.Shot(rest); Console.WriteLine("Saved " + Path.GetFullPath(rest)); break;
+                        case "shot": phone.Shot(Path.Combine(here, rest)); Console.WriteLine("Saved " + Path.Combine(here, rest)); break;
                         case "quit": phone.Close(); return;
                         default: Console.WriteLine(Help); continue;
                     }
