@@ -47,10 +47,6 @@ namespace Android.Views.Animations
         public bool FillAfter { get; set; }
         public bool HasStarted { get; private set; }
         public bool HasEnded { get; private set; }
-        public IAnimationListener Listener { get; private set; }
-
-        public void SetAnimationListener(IAnimationListener listener) { Listener = listener; }
-
         public virtual void Initialize(int width, int height, int parentWidth, int parentHeight) { }
 
         public virtual void Start()
@@ -58,14 +54,9 @@ namespace Android.Views.Animations
             startTime = Environment.TickCount64;
             HasStarted = true;
             HasEnded = false;
-            if (Listener != null) { Listener.OnAnimationStart(this); }
         }
 
-        public virtual void Cancel()
-        {
-            HasEnded = true;
-            if (Listener != null) { Listener.OnAnimationEnd(this); }
-        }
+        public virtual void Cancel() { HasEnded = true; }
 
         /// <summary>Fills t for the given time in milliseconds; false once the animation is over.</summary>
         public bool GetTransformation(long currentTime, Transformation t)
@@ -75,11 +66,7 @@ namespace Android.Views.Animations
             normalized = more ? normalized % 1 : 1;
             if (HasEnded && !FillAfter) { return false; }
             ApplyTransformation(Interpolator != null ? Interpolator.GetInterpolation(normalized) : normalized, t);
-            if (!more && !HasEnded)
-            {
-                HasEnded = true;
-                if (Listener != null) { Listener.OnAnimationEnd(this); }
-            }
+            if (!more) { HasEnded = true; }
             return more;
         }
 

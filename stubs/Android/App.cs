@@ -19,7 +19,6 @@ namespace Android.App
     public sealed class ActivityAttribute : Attribute
     {
         public bool MainLauncher { get; set; }
-        public string Label { get; set; }
         public string Theme { get; set; }
         public bool NoHistory { get; set; }
         public ScreenOrientation ScreenOrientation { get; set; }
@@ -139,8 +138,6 @@ namespace Android.App
         public FragmentTransaction BeginTransaction() { return new FragmentTransaction(this); }
 
         public IList<Fragment> Fragments { get { return added.Select(f => f.Value).ToList(); } }
-
-        public Fragment FindFragmentById(int id) { return added.Where(f => f.Key == id).Select(f => f.Value).LastOrDefault(); }
 
         internal void ForEach(Action<Fragment> step) { foreach (Fragment fragment in Fragments) { step(fragment); } }
 

@@ -68,7 +68,6 @@ namespace Android.Graphics.Drawables
 
         public bool OneShot { get; set; }
         public bool IsRunning { get; private set; }
-        public int NumberOfFrames { get { return frames.Count; } }
 
         public void AddFrame(Drawable frame, int duration) { frames.Add(new KeyValuePair<Drawable, int>(frame, duration)); }
 

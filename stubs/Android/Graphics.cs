@@ -14,7 +14,6 @@ namespace Android.Graphics
 
         public static Color Black { get { return new Color(0, 0, 0); } }
         public static Color White { get { return new Color(255, 255, 255); } }
-        public static Color Transparent { get { return new Color(0, 0, 0, 0); } }
 
         /// <summary>"#RRGGBB" or "#AARRGGBB".</summary>
         public static Color ParseColor(string colorString)
@@ -33,7 +32,6 @@ namespace Android.Graphics
         public PointF(float x, float y) { X = x; Y = y; }
         public float X;
         public float Y;
-        public void Set(float x, float y) { X = x; Y = y; }
     }
 
     public class Paint : Java.Lang.Object
@@ -45,9 +43,7 @@ namespace Android.Graphics
         public Paint(PaintFlags flags) { FilterBitmap = (flags & PaintFlags.FilterBitmap) != 0; }
 
         public bool FilterBitmap { get; set; }
-        public int Alpha { get; set; } = 255;
-
-        internal SKPaint ToSKPaint() { return new SKPaint { IsAntialias = FilterBitmap, Color = SKColors.White.WithAlpha((byte)Alpha) }; }
+        internal SKPaint ToSKPaint() { return new SKPaint { IsAntialias = FilterBitmap }; }
     }
 
     public class Matrix : Java.Lang.Object
@@ -58,17 +54,12 @@ namespace Android.Graphics
         public Matrix(Matrix source) { Value = source.Value; }
 
         public void Set(Matrix source) { Value = source.Value; }
-        public void Reset() { Value = SKMatrix.Identity; }
         public bool PostTranslate(float dx, float dy) { Value = Value.PostConcat(SKMatrix.CreateTranslation(dx, dy)); return true; }
-        public bool PostScale(float sx, float sy) { Value = Value.PostConcat(SKMatrix.CreateScale(sx, sy)); return true; }
         public bool PostScale(float sx, float sy, float px, float py) { Value = Value.PostConcat(SKMatrix.CreateScale(sx, sy, px, py)); return true; }
-        public bool PreTranslate(float dx, float dy) { Value = Value.PreConcat(SKMatrix.CreateTranslation(dx, dy)); return true; }
         public bool PreScale(float sx, float sy, float px, float py) { Value = Value.PreConcat(SKMatrix.CreateScale(sx, sy, px, py)); return true; }
         public void SetScale(float sx, float sy) { Value = SKMatrix.CreateScale(sx, sy); }
         public void SetRotate(float degrees, float px, float py) { Value = SKMatrix.CreateRotationDegrees(degrees, px, py); }
 
-        /// <summary>The matrix's nine values, row by row, as GetValues gives them.</summary>
-        public void GetValues(float[] values) { Value.Values.CopyTo(values, 0); }
     }
 
     public class Bitmap : Java.Lang.Object
@@ -204,6 +195,5 @@ namespace Android.Graphics
             SKCanvas.Flush();
         }
 
-        public void DrawColor(Color color) { SKCanvas.Clear(color.ToSKColor()); }
     }
 }

@@ -19,7 +19,6 @@ namespace Android.OS
         bool running;
 
         public static Looper MainLooper { get { return main.Value; } }
-        public static Looper MyLooper() { return MainLooper.IsCurrentThread ? MainLooper : null; }
 
         public List<Exception> Crashes { get; } = new List<Exception>();
 

@@ -65,7 +65,6 @@ namespace Android.Net
         public static Uri Parse(string uriString) { return new Uri(uriString); }
         public static Uri FromFile(Java.IO.File file) { return new Uri("file://" + file.AbsolutePath); }
 
-        public string Scheme { get { return value.Substring(0, Math.Max(0, value.IndexOf(':'))); } }
         public string Path { get { return System.Uri.UnescapeDataString(new System.Uri(value).AbsolutePath); } }
 
         public override string ToString() { return value; }

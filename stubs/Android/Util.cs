@@ -27,6 +27,5 @@ namespace Android.Util
     {
         public int WidthPixels;
         public int HeightPixels;
-        public float Density = 1;
     }
 }

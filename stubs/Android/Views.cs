@@ -65,7 +65,6 @@ namespace Android.Views
         public float GetY() { return points[0].Y; }
         public float GetX(int pointerIndex) { return points[pointerIndex].X; }
         public float GetY(int pointerIndex) { return points[pointerIndex].Y; }
-        public int GetPointerId(int pointerIndex) { return pointerIndex; }
 
         internal MotionEvent Offset(float dx, float dy)
         {
@@ -113,7 +112,6 @@ namespace Android.Views
         public bool Clickable { get; set; }
         public float Alpha { get; set; }
         public bool DrawingCacheEnabled { get; set; }
-        public bool IsFocused { get { return FocusedView == this; } }
         public Drawable Background { get; private set; }
         public Animation Animation { get; private set; }
         public ViewGroup Parent { get; internal set; }
@@ -194,7 +192,6 @@ namespace Android.Views
         protected virtual int MeasureWidth(int available) { return Background != null ? Math.Min(available, Background.IntrinsicWidth) : 0; }
         protected virtual int MeasureHeight(int width) { return Background != null ? Math.Max(0, Background.IntrinsicHeight) : 0; }
 
-        public void RequestLayout() { }
         public void Invalidate() { }
 
         #endregion
@@ -203,7 +200,6 @@ namespace Android.Views
 
         public void SetBackgroundDrawable(Drawable background) { Background = background; }
         public void SetBackgroundResource(int resid) { Background = ResourceTable.LoadDrawable(resid); }
-        public void SetBackgroundColor(Color color) { Background = new ColorDrawable(color); }
 
         public void StartAnimation(Animation animation)
         {
@@ -292,7 +288,6 @@ namespace Android.Views
         public class LayoutParams : Java.Lang.Object
         {
             public const int MatchParent = -1;
-            public const int FillParent = -1;
             public const int WrapContent = -2;
 
             public LayoutParams(int width, int height) { Width = width; Height = height; }
@@ -510,18 +505,21 @@ namespace Android.Views
     /// <summary>The app's Resource class read by reflection: ids to names and back, and resource files.</summary>
     public static class ResourceTable
     {
+        static Type Table(string kind)
+        {
+            return StandIn.AppAssembly.GetTypes().First(t => t.Name == "Resource" && t.GetNestedType("Layout") != null).GetNestedType(kind);
+        }
+
         static int Field(string kind, string name)
         {
-            Type table = StandIn.AppAssembly.GetTypes().First(t => t.Name == "Resource" && t.GetNestedType("Layout") != null).GetNestedType(kind);
-            System.Reflection.FieldInfo field = table.GetField(name);
+            System.Reflection.FieldInfo field = Table(kind).GetField(name);
             if (field == null) { throw new Resources.NotFoundException("Resource " + kind + "/" + name + " not found"); }
             return (int)field.GetValue(null);
         }
 
         static string Name(string kind, int id)
         {
-            Type table = StandIn.AppAssembly.GetTypes().First(t => t.Name == "Resource" && t.GetNestedType("Layout") != null).GetNestedType(kind);
-            System.Reflection.FieldInfo field = table.GetFields().FirstOrDefault(f => (int)f.GetValue(null) == id);
+            System.Reflection.FieldInfo field = Table(kind).GetFields().FirstOrDefault(f => (int)f.GetValue(null) == id);
             if (field == null) { throw new Resources.NotFoundException("Resource ID #0x" + id.ToString("x")); }
             return field.Name;
         }

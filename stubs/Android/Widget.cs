@@ -41,7 +41,6 @@ namespace Android.Widget
 
         public virtual string Text { get { return text; } set { text = value ?? ""; } }
         public float TextSize { get; set; }
-        public Color CurrentTextColor { get { return textColor; } }
 
         public void SetTextColor(Color color) { textColor = color; }
         public void SetShadowLayer(float radius, float dx, float dy, Color color) { }
@@ -122,9 +121,6 @@ namespace Android.Widget
 
         public Drawable Drawable { get; private set; }
 
-        public void SetImageDrawable(Drawable drawable) { Drawable = drawable; }
-        public void SetImageResource(int resId) { Drawable = ResourceTable.LoadDrawable(resId); }
-        public void SetImageBitmap(Bitmap bitmap) { Drawable = new BitmapDrawable(bitmap); }
 
         protected override int MeasureWidth(int available) { return Drawable != null ? Math.Min(available, Drawable.IntrinsicWidth) : base.MeasureWidth(available); }
         protected override int MeasureHeight(int width) { return Drawable != null ? Drawable.IntrinsicHeight : base.MeasureHeight(width); }
@@ -318,8 +314,6 @@ namespace Android.Widget
         public event EventHandler DrawerClose;
 
         public bool IsOpened { get; private set; }
-        public View Handle { get { return handle; } }
-        public View Content { get { return content; } }
 
         protected override void OnFinishInflate()
         {
@@ -400,7 +394,6 @@ namespace Android.Widget
         }
 
         public void ShowNext() { DisplayedChild = displayed + 1; }
-        public void ShowPrevious() { DisplayedChild = displayed - 1; }
     }
 
     public class ViewFlipper : ViewAnimator
