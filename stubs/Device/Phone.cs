@@ -120,11 +120,18 @@ namespace Device
             for (int i = 0; group != null && i < group.ChildCount; i++) { Collect(group.GetChildAt(i), match, found); }
         }
 
+        /// <summary>The view with that id name when it is shown and enabled, else null.</summary>
+        View Usable(string idName)
+        {
+            View view = Find(idName);
+            return view != null && OnUi(() => view.IsShown && view.Enabled) ? view : null;
+        }
+
         /// <summary>Nothing happens on a view that is hidden or disabled; false then.</summary>
         public bool Tap(string idName)
         {
-            View view = Find(idName);
-            if (view == null || !OnUi(() => view.IsShown && view.Enabled)) { return false; }
+            View view = Usable(idName);
+            if (view == null) { return false; }
             Looper.MainLooper.Run(() =>
             {
                 float x = view.Width / 2f, y = view.Height / 2f;
@@ -145,8 +152,8 @@ namespace Device
 
         public bool Enter(string idName)
         {
-            View view = Find(idName);
-            if (view == null || !OnUi(() => view.IsShown && view.Enabled)) { return false; }
+            View view = Usable(idName);
+            if (view == null) { return false; }
             Looper.MainLooper.Run(() => view.DispatchKeyEvent(new KeyEvent(KeyEventActions.Down, Keycode.Enter)));
             Settle();
             return true;
@@ -164,8 +171,8 @@ namespace Device
         /// <summary>One finger from (x1, y1) to (x2, y2), in the view's own coordinates.</summary>
         public bool Drag(string idName, float x1, float y1, float x2, float y2)
         {
-            View view = Find(idName);
-            if (view == null || !OnUi(() => view.IsShown && view.Enabled)) { return false; }
+            View view = Usable(idName);
+            if (view == null) { return false; }
             Looper.MainLooper.Run(() =>
             {
                 view.DispatchTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Down, x1, y1, 0));
@@ -182,8 +189,8 @@ namespace Device
         /// <summary>Two fingers 200 apart about the view's centre move to 200 times scale apart.</summary>
         public bool Pinch(string idName, float scale)
         {
-            View view = Find(idName);
-            if (view == null || !OnUi(() => view.IsShown && view.Enabled)) { return false; }
+            View view = Usable(idName);
+            if (view == null) { return false; }
             Looper.MainLooper.Run(() =>
             {
                 float cx = view.Width / 2f, cy = view.Height / 2f;
