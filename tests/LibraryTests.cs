@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text;
+using System.Xml.Linq;
 using Android.App;
 using Android.OS;
 using Android.Widget;
@@ -136,6 +137,7 @@ namespace EldaVio.Tests
         [InlineData("DETECTION|SMILE", "Smile Detected", "Please smile less and try again.")]
         [InlineData("DETECTION|EYES", "Invalid Photo", "The photo you've chosen is not valid.")]
         [InlineData("SOMETHINGELSE|", "System Error", "A system error occured. Please try again.")]
+        [InlineData("\uFEFFERROR|disk", "System Error", "A system error occured. Please try again.")]
         public void EachOtherReplyStatusGivesItsMessages(string reply, string msg1, string msg3)
         {
             using (HttpListener responder = new HttpListener())
@@ -148,7 +150,7 @@ namespace EldaVio.Tests
                 {
                     HttpListenerContext context = responder.EndGetContext(result);
                     context.Request.InputStream.CopyTo(Stream.Null);
-                    byte[] bytes = Encoding.ASCII.GetBytes(reply);
+                    byte[] bytes = Encoding.UTF8.GetBytes(reply);
                     context.Response.ContentLength64 = bytes.Length;
                     context.Response.OutputStream.Write(bytes, 0, bytes.Length);
                     context.Response.Close();
@@ -169,13 +171,19 @@ namespace EldaVio.Tests
 
             WaitForText(Service.ErrorLogFile, "Class=Tests|Method=Step|Error=boom");
             Assert.Equal("", File.ReadAllText(ErrorHandling.LogFile));
+
+            // A service that answers with an error keeps the log.
+            ErrorHandling.LogError("Tests", "Step", "kept");
+            Common.BaseAddress = ServiceUrl + "moved/";
+            WebServiceHandler.SendErrorLog("android-id-1");
+            Assert.Contains("Error=kept", File.ReadAllText(ErrorHandling.LogFile));
         }
 
         [Fact]
         public void TrackingItemsArePostedToTheAnalyticsServerAndTheLogEmptied()
         {
             string log = Path.Combine(Personal, "syronex_tracking.txt");
-            Common.Tracker.AddPageItem("android-id-1", "Home", "Home Screen", "", "", "");
+            Common.Tracker.AddPageItem("android-id-1", "Home", "Home Screen", "", "", "http://www.brand.example/find?zip=10001&r=5");
             Common.Tracker.AddEventItem("android-id-1", "event10", "", "", "", "", "", "");
             Assert.Equal(2, File.ReadAllLines(log).Count(line => line.StartsWith("PAGE|android-id-1|") || line.StartsWith("EVENT|android-id-1|")));
 
@@ -184,7 +192,14 @@ namespace EldaVio.Tests
             string posted = WaitForText(Service.TrackingFile, "<events>event10</events>");
             Assert.Contains("<pageName>Home Screen</pageName>", WaitForText(Service.TrackingFile, "<pageName>"));
             Assert.Contains("<reportSuiteID>testsuite</reportSuiteID>", posted);
+            Assert.Equal("http://www.brand.example/find?zip=10001&r=5", XDocument.Parse(WaitForText(Service.TrackingFile, "<prop6>http").Split('\n').First(line => line.Contains("<prop6>http"))).Root.Element("prop6").Value);
             Assert.Equal("", File.ReadAllText(log));
+
+            // Items that cannot reach the server stay in the log for the next push.
+            Service.Stop();
+            Common.Tracker.AddEventItem("android-id-1", "event11", "", "", "", "", "", "");
+            Common.Tracker.PostTrackingItemsToOmniture();
+            WaitForText(log, "EVENT|android-id-1|");
         }
 
         [Fact]
@@ -200,6 +215,7 @@ namespace EldaVio.Tests
         [Fact]
         public void LogErrorKeepsTheLastFiftyLines()
         {
+            File.Delete(ErrorHandling.LogFile);
             for (int i = 1; i <= 60; i++) { ErrorHandling.LogError("Tests", "Many", "error " + i); }
 
             string[] lines = File.ReadAllLines(ErrorHandling.LogFile);
@@ -238,6 +254,7 @@ namespace EldaVio.Tests
             Assert.True(Common.ValidateEmail("jane.doe@mail.example.com"));
             Assert.False(Common.ValidateEmail("jane@@example"));
             Assert.False(Common.ValidateEmail(""));
+            Assert.False(Common.ValidateEmail(new string('a', 40)));
         }
 
         [Fact]
@@ -268,6 +285,8 @@ namespace EldaVio.Tests
             Assert.DoesNotContain('+', segment);
             Assert.DoesNotContain('=', segment);
             Assert.Equal(token, GenericHelper.QueryStringDecrypt(GenericHelper.URLSafeDecoder(segment)));
+            Assert.ThrowsAny<Exception>(() => GenericHelper.QueryStringDecrypt("AAAA"));
+            Assert.ThrowsAny<Exception>(() => GenericHelper.ServiceEncrypt(null));
         }
     }
 }

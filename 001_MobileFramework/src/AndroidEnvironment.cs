@@ -133,6 +133,9 @@ namespace MobileFramework
                         while (iReadBytes <= iStreamLength)
                         {
                             iBytes = reader.Read(cbuffer, 0, iBytesToRead);
+                            // The length counts bytes and the reader gives characters, so the end
+                            // of the reply may come first.
+                            if (iBytes == 0) { break; }
                             sb.Append(cbuffer, 0, iBytes);
                             if (iReadBytes <= iStreamLength)
                             {

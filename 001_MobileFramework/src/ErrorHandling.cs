@@ -24,7 +24,7 @@ namespace MobileFramework
                 StreamReader sr;
                 string text = "";
                 int lines, i;
-                lines = File.ReadAllLines(LogFile).Length;
+                lines = File.Exists(LogFile) ? File.ReadAllLines(LogFile).Length : 0;
                 try 
 	            {
                     sr = new StreamReader(LogFile);

@@ -25,9 +25,9 @@ namespace MobileFramework
                 byteBuff = System.Text.Encoding.ASCII.GetBytes(stringToEncrypt);
                 return Convert.ToBase64String(DES.CreateEncryptor().TransformFinalBlock(byteBuff, 0, byteBuff.Length));
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                return ex.Message;
+                throw;
             }
         }
 
@@ -51,9 +51,9 @@ namespace MobileFramework
                 DES = null;
                 return plaintext;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                return ex.Message;
+                throw;
             }
         }
 

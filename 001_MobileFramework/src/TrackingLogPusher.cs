@@ -2,6 +2,8 @@ using System;
 using System.Text;
 using System.IO;
 using System.Net;
+using System.Security;
+using System.Runtime.CompilerServices;
 using System.Threading;
 
 namespace MobileFramework
@@ -85,6 +87,7 @@ namespace MobileFramework
             set;
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void AddPageItem(string pDeviceID, string pChannel, string pPageName, string pTreatmentSelections, string pISIFromPage = "", string pURLFromPage = "")
         {
             try
@@ -107,6 +110,7 @@ namespace MobileFramework
             }
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void AddEventItem(string pDeviceID, string pEventName, string pEVar1, string pEVar2, string pEVar3, string pTreatmentSelections, string pISIFromPage = "", string pURLFromPage = "")
         {
             try
@@ -163,12 +167,13 @@ namespace MobileFramework
             }          
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         private void PushToSiteCatalyst()
         {
             try
             {
                 StringBuilder pageXML = new StringBuilder();
-                pageXML.Append("<?xml version=1.0 encoding=UTF-8?>").Append("<request>")
+                pageXML.Append("<?xml version=\"1.0\" encoding=\"UTF-8\"?>").Append("<request>")
                      .Append("<sc_xml_ver>1.0</sc_xml_ver>")
                      .Append("<channel>#CHANNEL#</channel>")
                      .Append("<pageName>#PAGENAME#</pageName>")
@@ -184,7 +189,7 @@ namespace MobileFramework
                      .Append("</request>");
 
                 StringBuilder eventXML = new StringBuilder();
-                eventXML.Append("<?xml version=1.0 encoding=UTF-8?>").Append("<request>")
+                eventXML.Append("<?xml version=\"1.0\" encoding=\"UTF-8\"?>").Append("<request>")
                      .Append("<sc_xml_ver>1.0</sc_xml_ver>")
                      .Append("<channel></channel>")
                      .Append("<events>#EVENTNAME#</events>")
@@ -226,12 +231,13 @@ namespace MobileFramework
                         {
                             PageItem pItem = new PageItem(spArr[1], spArr[2], spArr[3], spArr[4], spArr[5], spArr[6], spArr[7]);
 
-                            string postText = pageXML.ToString().Replace("#CHANNEL#", pItem.Channel).Replace("#PAGENAME#", pItem.PageName).Replace("#PROP1#", TrackingiOSVersion)
-                                .Replace("#PROP2#", TrackingAppVersion).Replace("#PROP3#", TrackingDeviceType).Replace("#PROP4#", pItem.TreatmentSelections).Replace("#PROP5#", pItem.ISIFromPage).Replace("#PROP6#", pItem.URLFromPage).Replace("#DEVICEID#", pItem.DeviceID).Replace("#TRACKDATETIME#", pItem.TrackDateTime);
+                            string postText = pageXML.ToString().Replace("#CHANNEL#", SecurityElement.Escape(pItem.Channel)).Replace("#PAGENAME#", SecurityElement.Escape(pItem.PageName)).Replace("#PROP1#", TrackingiOSVersion)
+                                .Replace("#PROP2#", TrackingAppVersion).Replace("#PROP3#", TrackingDeviceType).Replace("#PROP4#", SecurityElement.Escape(pItem.TreatmentSelections)).Replace("#PROP5#", SecurityElement.Escape(pItem.ISIFromPage)).Replace("#PROP6#", SecurityElement.Escape(pItem.URLFromPage)).Replace("#DEVICEID#", SecurityElement.Escape(pItem.DeviceID)).Replace("#TRACKDATETIME#", SecurityElement.Escape(pItem.TrackDateTime));
 
-                            if (!PostRequestToURL(postText))
+                            Action relog = () => AddPageItem(pItem.DeviceID, pItem.Channel, pItem.PageName, pItem.TreatmentSelections, pItem.ISIFromPage, pItem.URLFromPage);
+                            if (!PostRequestToURL(postText, relog))
                             {
-                                AddPageItem(pItem.DeviceID, pItem.Channel, pItem.PageName, pItem.TreatmentSelections, pItem.ISIFromPage, pItem.URLFromPage);
+                                relog();
                             }
                             
                         }
@@ -239,13 +245,14 @@ namespace MobileFramework
                         {
                             EventItem evItem = new EventItem(spArr[1], spArr[2], spArr[3], spArr[4], spArr[5], spArr[6], spArr[7], spArr[8], spArr[9]);
 
-                            string postText = eventXML.ToString().Replace("#EVENTNAME#", evItem.EventName).Replace("#EVAR1#", evItem.EVar1).Replace("#EVAR2#", evItem.EVar2)
-                                .Replace("#EVAR3#", evItem.EVar3).Replace("#PROP1#", TrackingiOSVersion).Replace("#PROP2#", TrackingAppVersion).Replace("#PROP3#", TrackingDeviceType)
-                                .Replace("#PROP4#", evItem.TreatmentSelections).Replace("#PROP5#", evItem.ISIFromPage).Replace("#PROP6#", evItem.URLFromPage).Replace("#DEVICEID#", evItem.DeviceID).Replace("#TRACKDATETIME#", evItem.TrackDateTime);
+                            string postText = eventXML.ToString().Replace("#EVENTNAME#", SecurityElement.Escape(evItem.EventName)).Replace("#EVAR1#", SecurityElement.Escape(evItem.EVar1)).Replace("#EVAR2#", SecurityElement.Escape(evItem.EVar2))
+                                .Replace("#EVAR3#", SecurityElement.Escape(evItem.EVar3)).Replace("#PROP1#", TrackingiOSVersion).Replace("#PROP2#", TrackingAppVersion).Replace("#PROP3#", TrackingDeviceType)
+                                .Replace("#PROP4#", SecurityElement.Escape(evItem.TreatmentSelections)).Replace("#PROP5#", SecurityElement.Escape(evItem.ISIFromPage)).Replace("#PROP6#", SecurityElement.Escape(evItem.URLFromPage)).Replace("#DEVICEID#", SecurityElement.Escape(evItem.DeviceID)).Replace("#TRACKDATETIME#", SecurityElement.Escape(evItem.TrackDateTime));
 
-                            if (!PostRequestToURL(postText))
+                            Action relog = () => AddEventItem(evItem.DeviceID, evItem.EventName, evItem.EVar1, evItem.EVar2, evItem.EVar3, evItem.TreatmentSelections, evItem.ISIFromPage, evItem.URLFromPage);
+                            if (!PostRequestToURL(postText, relog))
                             {
-                                AddEventItem(evItem.DeviceID, evItem.EventName, evItem.EVar1, evItem.EVar2, evItem.EVar3, evItem.TreatmentSelections, evItem.ISIFromPage, evItem.URLFromPage);
+                                relog();
                             }
                         }
                     }
@@ -258,7 +265,11 @@ namespace MobileFramework
            
         }
 
-        private bool PostRequestToURL(string pRequestXML)
+        /// <summary>
+        /// False when the upload cannot be queued. An upload that fails once queued calls pRelog,
+        /// so its item stays in the log for the next push.
+        /// </summary>
+        private bool PostRequestToURL(string pRequestXML, Action pRelog)
         {
             bool breturn = true;
             try
@@ -274,15 +285,20 @@ namespace MobileFramework
                         req.Method = "POST";
                         req.ContentType = "application/x-www-form-urlencoded";
                         req.ContentLength = arrBytes.Length;
-                        req.AllowWriteStreamBuffering = false;
       
-                        Stream reqStream = req.GetRequestStream();
-                        reqStream.Write(arrBytes, 0, (int)arrBytes.Length);
-                        reqStream.Close();
+                        using (Stream reqStream = req.GetRequestStream())
+                        {
+                            reqStream.Write(arrBytes, 0, (int)arrBytes.Length);
+                        }
+                        req.GetResponse().Close();
                     }
                     catch (Exception ex)
                     {
-                        ErrorLines = ErrorLines + "PostRequestToURL: " + ex.Message + Environment.NewLine;
+                        lock (this)
+                        {
+                            ErrorLines = ErrorLines + "PostRequestToURL: " + ex.Message + Environment.NewLine;
+                            pRelog();
+                        }
                     }
                 });               
             }

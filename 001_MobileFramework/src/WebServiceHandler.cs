@@ -149,11 +149,13 @@ namespace MobileFramework
                     req.Method = "POST";
                     req.ContentType = "application/x-www-form-urlencoded";
                     req.ContentLength = cont.Length;
-                    req.AllowWriteStreamBuffering = false;
 
-                    Stream reqStream = req.GetRequestStream();
-                    reqStream.Write(cont, 0, (int)cont.Length);
-                    reqStream.Close();
+                    using (Stream reqStream = req.GetRequestStream())
+                    {
+                        reqStream.Write(cont, 0, (int)cont.Length);
+                    }
+                    // An error status or no reply throws here, and the log is kept.
+                    req.GetResponse().Close();
 
                     //Clear the log file
                     System.IO.StreamWriter sw = new System.IO.StreamWriter(ErrorHandling.LogFile);

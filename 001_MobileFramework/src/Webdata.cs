@@ -17,7 +17,7 @@ namespace MobileFramework
 		    _timeout = timeout;
 	    }
 
-        public int Timeout { get; set; }
+        public int Timeout { get { return _timeout; } set { _timeout = value; } }
 
         protected override WebRequest GetWebRequest(Uri address)
         {

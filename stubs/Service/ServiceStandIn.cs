@@ -169,7 +169,9 @@ namespace Service
 
         bool Known(string encrypted)
         {
-            lock (gate) { return tokens.Contains(ReadToken(encrypted)); }
+            // A segment that does not decrypt is no known token.
+            try { lock (gate) { return tokens.Contains(ReadToken(encrypted)); } }
+            catch (Exception) { return false; }
         }
 
         /// <summary>The treated image: the photo with a plain smoothing, or null when it is no image.</summary>
