@@ -1,10 +1,14 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Text;
+using System.Threading;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using Device;
+using MobileFramework;
 using Xunit;
 
 namespace EldaVio.Tests
@@ -48,6 +52,52 @@ namespace EldaVio.Tests
         protected T Read<T>(string id, Func<View, T> read) { View view = Phone.Find(id); return Phone.OnUi(() => read(view)); }
         protected string LastLink { get { lock (StandIn.OpenedLinks) { return StandIn.OpenedLinks.LastOrDefault(); } } }
         protected string TrackingLog { get { return File.ReadAllText(Path.Combine(Personal, "syronex_tracking.txt")); } }
+
+        /// <summary>
+        /// Presses Send with a service that answers the availability check at once and holds the
+        /// e-mail request: the UI thread must stay free meanwhile, and the refusal then shows its
+        /// alert. The app is pointed back at the service stand-in after.
+        /// </summary>
+        protected void SendToAHeldServiceThatRefuses()
+        {
+            string url = ServiceUrl.Replace("/service/", "/held/");
+            using (ManualResetEventSlim release = new ManualResetEventSlim())
+            using (HttpListener held = new HttpListener())
+            {
+                held.Prefixes.Add(url);
+                held.Start();
+                new Thread(() =>
+                {
+                    try
+                    {
+                        while (true)
+                        {
+                            HttpListenerContext context = held.GetContext();
+                            ThreadPool.QueueUserWorkItem(o =>
+                            {
+                                bool mail = context.Request.RawUrl.Contains("/emailsend/");
+                                if (mail) { release.Wait(); }
+                                byte[] bytes = Encoding.ASCII.GetBytes(mail ? "<string>ERROR|not sent</string>" : "<string>OK</string>");
+                                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                                context.Response.Close();
+                            });
+                        }
+                    }
+                    catch (Exception) { }
+                }) { IsBackground = true }.Start();
+                Common.BaseAddress = url;
+
+                Phone.Tap("btnSendEmail");
+                Thread.Sleep(1500);
+                Thread look = new Thread(() => Phone.OnUi(() => true)) { IsBackground = true };
+                look.Start();
+                bool free = look.Join(3000);
+                release.Set();
+                Assert.True(free);
+                Assert.True(Phone.WaitFor(() => Phone.Dialog != null && Phone.Dialog.Message.Contains("unable to send")));
+            }
+            Common.BaseAddress = ServiceUrl;
+        }
 
         protected string PhotoFile(int width, int height)
         {

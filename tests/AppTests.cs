@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Text.RegularExpressions;
 using Android.App;
 using Android.Views;
@@ -87,6 +88,25 @@ namespace EldaVio.Tests
             Assert.Equal("http://www.brand.example/find-a-doctor/?cid=juv_app_misc_fad", LastLink);
             Phone.Tap("btnAboutSyronex");
             Assert.Equal("http://www.brand.example/about/?cid=juv_app_about", LastLink);
+        }
+
+        [Fact]
+        public void TheQuestionsEmailWaitsOffTheUiThreadAndEndsWellWhenRefusedOrLeft()
+        {
+            LaunchToHome();
+            Phone.Tap("btnAskYourDoctor");
+            Phone.Tap("btnSendQuestions");
+            Phone.Type("txtEmail", "jane.doe@mail.example.com");
+            SendToAHeldServiceThatRefuses();
+            Assert.False(Shown("vwActivityIndicator"));
+            Phone.PressDialog("Ok");
+
+            // Home within the second before the request is sent.
+            Phone.Tap("btnSendEmail");
+            Phone.Tap("btnHome");
+            Thread.Sleep(2000);
+            Phone.Settle();
+            Assert.Equal("Home", Phone.Fragment);
         }
 
         [Fact]

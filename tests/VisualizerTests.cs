@@ -86,6 +86,8 @@ namespace EldaVio.Tests
             Phone.Tap("btnSendEmail");
             Assert.True(Shown("txtValidateMsg"));
             Phone.Type("txtEmail", "pat@mail.example.com");
+            SendToAHeldServiceThatRefuses();
+            Phone.PressDialog("Ok");
             Phone.Tap("btnSendEmail");
 
             Assert.True(Phone.WaitFor(() => Phone.Fragment == "VisualizerEmailConfirmed"));

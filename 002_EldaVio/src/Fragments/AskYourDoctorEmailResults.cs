@@ -114,28 +114,31 @@ namespace EldaVio.Fragments
 						ViewStates.Visible;
 					AndroidEnvironment.InitializeRotateLogo(FragmentView.FindViewById<ImageView>(Resource.Id.imgRotatingLoader));
 					FragmentView.FindViewById<global::Framework.EditTextExtension>(Resource.Id.txtEmail).EmailSubmitting();
+					// The address is read here on the UI thread, as it was validated.
+					string email = FragmentView.FindViewById<global::Framework.EditTextExtension>(Resource.Id.txtEmail).Text;
 
                     ThreadPool.QueueUserWorkItem(o =>
                         {
                             // Waits one second on a pool thread so the spinner is visible before
-                            // the UI thread is taken by the request.
+                            // the request is sent.
                             Thread.Sleep(1000);
-							// The web request itself runs on the UI thread, so the screen is
-							// blocked while it completes; Activity must still be attached when
-							// this runs.
-							Activity.RunOnUiThread(() =>
+							// The web request runs on this pool thread; its outcome is shown on
+							// the UI thread, and only while this screen is still attached.
+							bool sent = WebServiceHandler.RequestAskYourDoctor(email);
+							Activity?.RunOnUiThread(() =>
 								{
-									if (WebServiceHandler.RequestAskYourDoctor(FragmentView.FindViewById<global::Framework.EditTextExtension>(Resource.Id.txtEmail).Text))
+									if (sent)
 									{
 										((Frame)Activity).PushFragment(new AskYourDoctorEmailConfirmed());
 										Common.Tracker.AddEventItem(Common.DeviceName, "event14", "", "", "", "", "", "");
 									}
 									else
 									{
-										// On failure an alert is shown; the indicator is not
-										// hidden here.
+										// On failure an alert is shown, and the box leaves its
+										// submitting state, which hides the indicator.
 										AlertNotification Alert = new AlertNotification(this.Activity, "SYRONEX", "We are unable to send your request at this time.");
 										Alert.ShowAlert();
+										FragmentView.FindViewById<global::Framework.EditTextExtension>(Resource.Id.txtEmail).LostFocus(false, false);
 									}
 								});
                         }

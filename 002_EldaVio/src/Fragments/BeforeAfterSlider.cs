@@ -139,8 +139,11 @@ namespace EldaVio.Fragments
 				// image is set.
 				if (FrameworkModel.BandBeforeImage != null)
 				{
-					FragmentView.FindViewById<RelativeLayout>(Resource.Id.photobefore).SetBackgroundDrawable(Drawable.CreateFromStream(Activity.Assets.Open(FrameworkModel.BandBeforeImage, Android.Content.Res.Access.Streaming), null));
-					FragmentView.FindViewById<RelativeLayout>(Resource.Id.photoafter).SetBackgroundDrawable(Drawable.CreateFromStream(Activity.Assets.Open(FrameworkModel.BandAfterImage, Android.Content.Res.Access.Streaming), null));
+					using (System.IO.Stream before = Activity.Assets.Open(FrameworkModel.BandBeforeImage, Android.Content.Res.Access.Streaming), after = Activity.Assets.Open(FrameworkModel.BandAfterImage, Android.Content.Res.Access.Streaming))
+					{
+						FragmentView.FindViewById<RelativeLayout>(Resource.Id.photobefore).SetBackgroundDrawable(Drawable.CreateFromStream(before, null));
+						FragmentView.FindViewById<RelativeLayout>(Resource.Id.photoafter).SetBackgroundDrawable(Drawable.CreateFromStream(after, null));
+					}
 				}
 				ViewGroup mContainerView = (ViewGroup)FragmentView.FindViewById<RelativeLayout>(Resource.Id.imagescontainer);
 				FrameLayout.LayoutParams mlpCont = (FrameLayout.LayoutParams)mContainerView.LayoutParameters;

@@ -126,6 +126,8 @@ namespace EldaVio.Fragments
                     AndroidEnvironment.InitializeRotateLogo(FragmentView.FindViewById<ImageView>(Resource.Id.imgConfirmation));
 
                     FragmentView.FindViewById<EditTextExtension>(Resource.Id.txtEmail).EmailSubmitting();
+                    // The address is read here on the UI thread, as it was validated.
+                    string email = FragmentView.FindViewById<EditTextExtension>(Resource.Id.txtEmail).Text;
 
                     // The work is queued so the UI thread can draw the overlay and spinner before
                     // the request starts.
@@ -139,16 +141,14 @@ namespace EldaVio.Fragments
                                 // request runs.
                                 System.Threading.Thread.Sleep(1000);
 
-                                // The request itself runs back on the UI thread, so the UI is
-                                // blocked while it waits for the reply.
-                                Activity.RunOnUiThread
+                                // The request runs on this pool thread; its outcome is shown on
+                                // the UI thread, and only while this screen is still attached.
+                                bool sent = WebServiceHandler.RequestVisualizerResults(email);
+                                Activity?.RunOnUiThread
                                 (
                                     () =>
                                     {
-                                        // The address is read again at send time, not at
-                                        // validation time, so any edit made during the one second
-                                        // pause is what gets sent.
-                                        if (WebServiceHandler.RequestVisualizerResults(FragmentView.FindViewById<EditTextExtension>(Resource.Id.txtEmail).Text))
+                                        if (sent)
                                         {
                                             //Goto Confirmed Screen
                                             ((Frame)Activity).PushFragment(new VisualizerEmailConfirmed());

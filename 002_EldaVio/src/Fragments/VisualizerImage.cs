@@ -269,7 +269,7 @@ namespace EldaVio.Fragments
                     ToggleBrightnessButtons(false);
                     ToggleAdjustmentSlider(false);
 
-                    Common.TrackerPageSelected = "Visualizer: Visualize Now : Brightness Control Off";
+                    Common.TrackerPageSelected = "Visualizer: Visualize Now : Contrast Control Off";
                     Common.Tracker.AddPageItem(Common.DeviceName, "Visualizer", Common.TrackerPageSelected, Common.Tracker.TrackingTreatmentSelections, "", "");
                 }
                 else //On State

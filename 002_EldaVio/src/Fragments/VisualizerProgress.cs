@@ -103,8 +103,8 @@ namespace EldaVio.Fragments
                         // them; the three messages and the result bytes come back through out.
                         bVisualizerSuccess = WebServiceHandler.RequestVisualizePhoto(Activity, FrameworkModel.VisualizerBeforePhoto, VisualizerProgress.FragmentView.FindViewById<ProgressBar>(Resource.Id.progressTreatment), VisualizerProgress.FragmentView.FindViewById<ImageView>(Resource.Id.imgUploadArrows), out sMsg1, out sMsg2, out sMsg3, out byteTreatmentResult);
                         // All view changes from here on must run on the UI thread, not the pool
-                        // thread.
-                        Activity.RunOnUiThread(() =>
+                        // thread, and only while this screen is still attached.
+                        Activity?.RunOnUiThread(() =>
                         {
                             if (bVisualizerSuccess)
                             {

@@ -211,8 +211,8 @@ namespace EldaVio.Fragments
 
 		private void btnSave_Click (object sender, EventArgs e)
 		{
-			// Disabled so a second tap cannot start another save. It is re-enabled only at the end
-			// of a save that completes.
+			// Disabled so a second tap cannot start another save. It is re-enabled when the save
+			// completes or fails.
 			FragmentView.FindViewById<Button> (Resource.Id.btnSave).Enabled = false;
 			SaveBeforeAndAfterPhotos ();
 		}
@@ -478,7 +478,7 @@ namespace EldaVio.Fragments
 				// The screen is left on level 3 after saving.
 				InitializeSaveLabels ();
 				// Reached only if all four inserts succeeded. An exception earlier stops the
-				// remaining inserts and leaves Save disabled.
+				// remaining inserts, and the catch enables Save again.
 				FragmentView.FindViewById<Button> (Resource.Id.btnSave).Enabled = true;
 				// Recycled after the last insert. Any later use of b throws.
 				b.Recycle ();
@@ -503,6 +503,8 @@ namespace EldaVio.Fragments
 			catch (Exception ex)
 			{
 				ErrorHandling.LogError ("VisualizerTreatment", "SaveBeforeAndAfterPhotos", ex.Message);
+				InitializeSaveLabels ();
+				FragmentView.FindViewById<Button> (Resource.Id.btnSave).Enabled = true;
 			}
 		}
 	}
