@@ -74,6 +74,11 @@ namespace EldaVio.Tests
             Phone.Drag("subImageSlider", 360, 600, 200, 600);
             Assert.Equal(200, Read("sliderinner", v => v.Width));
             int saved = StandIn.SavedPictures.Count;
+            // Storage that cannot be written to leaves Save to be tapped again.
+            File.WriteAllText(Path.Combine(Root, "gallery"), "");
+            Phone.Tap("btnSave");
+            Assert.True(Read("btnSave", v => v.Enabled));
+            File.Delete(Path.Combine(Root, "gallery"));
             Phone.Tap("btnSave");
 
             Assert.Equal("VisualizerComplete", Phone.Fragment);
