@@ -294,6 +294,8 @@ namespace MobileFramework
                     }
                     catch (Exception ex)
                     {
+                        // The monitor the synchronized methods of this class take, so a
+                        // re-log never interleaves with another write of the log file.
                         lock (this)
                         {
                             ErrorLines = ErrorLines + "PostRequestToURL: " + ex.Message + Environment.NewLine;
