@@ -1,9 +1,13 @@
-// Stand-in for the phone (the host's part): the one command that starts the service stand-in and
-// the app on the stand-in phone, then reads the user's input from standard input.
+// Stand-in for the phone (the host's part): the one command that starts the service stand-in, as a
+// process of its own as another machine would be, and the app on the stand-in phone, then reads the
+// user's input from standard input.
 using System;
+using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
+using System.Threading;
 using Android.OS;
 using Service;
 
@@ -43,7 +47,12 @@ namespace Device
             string serviceData = Path.GetFullPath(Path.Combine(root, "service"));
             Phone phone = new Phone(Path.Combine(root, "phone"), typeof(EldaVio.Resource).Assembly);
             string serviceUrl = ServiceStandIn.BundledServiceUrl(Path.Combine(Android.Runtime.StandIn.AppDirectory, "appSettings.xml"));
-            ServiceStandIn service = StartService(serviceUrl, serviceData);
+            // The service's process ends with the phone, however the phone ends (Ctrl+C reaches both).
+            AppDomain.CurrentDomain.ProcessExit += (sender, e) => StopService();
+            AppDomain.CurrentDomain.UnhandledException += (sender, e) => StopService();
+            using PosixSignalRegistration terminated = PosixSignalRegistration.Create(PosixSignal.SIGTERM, context => StopService());
+            using PosixSignalRegistration hungUp = PosixSignalRegistration.Create(PosixSignal.SIGHUP, context => StopService());
+            StartService(serviceUrl, serviceData);
 
             Console.WriteLine("Phone storage: " + phone.Root + "; service data: " + serviceData);
             Console.WriteLine(Help);
@@ -79,10 +88,10 @@ namespace Device
                         case "resume": phone.Resume(); break;
                         case "launch": phone.Close(); phone.Launch(); break;
                         case "service":
-                            if (rest == "off" && service != null) { service.Stop(); service = null; }
-                            else if (rest == "on" && service == null) { service = StartService(serviceUrl, serviceData); }
+                            if (rest == "off") { StopService(); }
+                            else if (rest == "on" && service == null) { StartService(serviceUrl, serviceData); }
                             break;
-                        case "wait": System.Threading.Thread.Sleep(int.Parse(rest)); break;
+                        case "wait": Thread.Sleep(int.Parse(rest)); break;
                         case "screen": break;
                         case "shot": phone.Shot(Path.Combine(here, rest)); Console.WriteLine("Saved " + Path.Combine(here, rest)); break;
                         case "quit": phone.Close(); return;
@@ -105,20 +114,30 @@ namespace Device
 
         static float F(string value) { return float.Parse(value, CultureInfo.InvariantCulture); }
 
-        static ServiceStandIn StartService(string url, string data)
+        static Process service;
+
+        /// <summary>Starts stubs/Service with the URL and data folder, and waits until it listens: the app asks for a token at once.</summary>
+        static void StartService(string url, string data)
         {
-            ServiceStandIn service = new ServiceStandIn(url, data);
-            try
-            {
-                service.Start();
-                Console.WriteLine("Service stand-in listening at " + url);
-                return service;
-            }
-            catch (System.Net.HttpListenerException ex)
-            {
-                Console.WriteLine("The service stand-in could not start at " + url + ": " + ex.Message);
-                return null;
-            }
+            ProcessStartInfo start = new ProcessStartInfo(Path.Combine(AppContext.BaseDirectory, "Service")) { RedirectStandardOutput = true };
+            start.ArgumentList.Add("--url");
+            start.ArgumentList.Add(url);
+            start.ArgumentList.Add("--data");
+            start.ArgumentList.Add(data);
+            service = Process.Start(start);
+            string listening = service.StandardOutput.ReadLine();
+            if (listening != null) { Console.WriteLine(listening); return; }
+            service.WaitForExit();
+            service = null;
+            Console.WriteLine("The service stand-in could not start at " + url);
+        }
+
+        static void StopService()
+        {
+            Process running = Interlocked.Exchange(ref service, null);
+            if (running == null) { return; }
+            running.Kill();
+            running.WaitForExit();
         }
     }
 }
