@@ -10,7 +10,7 @@ using Xunit;
 
 namespace EldaVio.Tests
 {
-    /// <summary>Jobs 1, 2, 5, 6, 7 and 8: the app driven on the stand-in phone from its start.</summary>
+    /// <summary>The app driven on the stand-in phone from its start.</summary>
     public class AppTests : AppSetup
     {
         [Fact]

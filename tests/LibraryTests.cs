@@ -14,7 +14,7 @@ using Xunit;
 
 namespace EldaVio.Tests
 {
-    /// <summary>Job 9: the settings file as the library's caller uses it.</summary>
+    /// <summary>The settings file as the library's caller uses it.</summary>
     public class SettingsTests : LibrarySetup
     {
         [Fact]
@@ -63,7 +63,7 @@ namespace EldaVio.Tests
         }
     }
 
-    /// <summary>Job 9: the service calls against the service stand-in.</summary>
+    /// <summary>The service calls against the service stand-in.</summary>
     public class ServiceCallTests : LibrarySetup
     {
         readonly Activity activity = new Activity();
@@ -245,7 +245,7 @@ namespace EldaVio.Tests
         }
     }
 
-    /// <summary>Job 9: the library's plain rules.</summary>
+    /// <summary>The library's plain rules.</summary>
     public class RulesTests : LibrarySetup
     {
         [Fact]

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace EldaVio.Tests
 {
-    /// <summary>Jobs 3 and 4: the visualizer and the before/after library on the stand-in phone.</summary>
+    /// <summary>The visualizer and the before/after library on the stand-in phone.</summary>
     public class VisualizerTests : AppSetup
     {
         void ToAreas()
