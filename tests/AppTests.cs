@@ -171,7 +171,7 @@ namespace EldaVio.Tests
         public void EveryLayoutInflatesWithTheViewsItsScreenLooksUp()
         {
             Phone.Launch();
-            foreach (string file in Directory.GetFiles(Path.Combine(RepoRoot, "002_EldaVio", "src"), "*.cs", SearchOption.AllDirectories))
+            foreach (string file in Directory.GetFiles(Path.Combine(RepoRoot, "EldaVio", "src"), "*.cs", SearchOption.AllDirectories))
             {
                 foreach (string screen in Regex.Split(File.ReadAllText(file), @"public class "))
                 {

@@ -32,7 +32,7 @@ namespace EldaVio.Tests
             Bundled = Directory.CreateDirectory(Path.Combine(Root, "app")).FullName;
             Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", Personal);
             string port = FreePort().ToString();
-            string settings = File.ReadAllText(Path.Combine(RepoRoot, "002_EldaVio", "src", "appSettings.xml")).Replace("127.0.0.1:8765", "127.0.0.1:" + port);
+            string settings = File.ReadAllText(Path.Combine(RepoRoot, "EldaVio", "src", "appSettings.xml")).Replace("127.0.0.1:8765", "127.0.0.1:" + port);
             File.WriteAllText(Path.Combine(Bundled, "appSettings.xml"), settings);
             Environment.CurrentDirectory = Bundled;
             ServiceUrl = "http://127.0.0.1:" + port + "/service/";
