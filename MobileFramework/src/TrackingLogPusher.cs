@@ -288,7 +288,7 @@ namespace MobileFramework
       
                         using (Stream reqStream = req.GetRequestStream())
                         {
-                            reqStream.Write(arrBytes, 0, (int)arrBytes.Length);
+                            reqStream.Write(arrBytes, 0, arrBytes.Length);
                         }
                         req.GetResponse().Close();
                     }

@@ -152,7 +152,7 @@ namespace MobileFramework
 
                     using (Stream reqStream = req.GetRequestStream())
                     {
-                        reqStream.Write(cont, 0, (int)cont.Length);
+                        reqStream.Write(cont, 0, cont.Length);
                     }
                     // An error status or no reply throws here, and the log is kept.
                     req.GetResponse().Close();

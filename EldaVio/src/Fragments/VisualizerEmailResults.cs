@@ -158,7 +158,7 @@ namespace EldaVio.Fragments
                                         }
                                         else
                                         {
-                                            var alert = new AlertNotification((Frame)Activity, "SYRONEX", "We are unable to send your request at this time.");
+                                            var alert = new AlertNotification(Activity, "SYRONEX", "We are unable to send your request at this time.");
                                             alert.ShowAlert();
                                         }
 

@@ -122,7 +122,7 @@ namespace EldaVio.Fragments
                                 // For the gallery, data holds the content URI; it is turned into a
                                 // file path before decoding.
                                 Uri uriPhoto = data.Data;
-                                string selectedPhotoPath = ImageHelper.GetURIPath((Frame)Activity, uriPhoto);
+                                string selectedPhotoPath = ImageHelper.GetURIPath(Activity, uriPhoto);
                                 Bitmap bitmap = ImageHelper.DecodeSampledBitmapFromUri(selectedPhotoPath, FrameworkModel.ScreenHeight);
                                 FrameworkModel.VisualizerBeforePhoto = ImageHelper.BitmapToByte(bitmap);
                                 bitmap.Recycle();
@@ -146,7 +146,7 @@ namespace EldaVio.Fragments
                 // memory error.
                 ErrorHandling.LogError("VisualizerPhoto", "OnActivityResult - Taking Photo", ex.Message);
 
-                AlertNotification alert = new AlertNotification((Frame)Activity, "SYRONEX", "There was a memory error with the photo you took. Please free up some memory on your device and try again.");
+                AlertNotification alert = new AlertNotification(Activity, "SYRONEX", "There was a memory error with the photo you took. Please free up some memory on your device and try again.");
                 alert.ShowAlert();
             }
 

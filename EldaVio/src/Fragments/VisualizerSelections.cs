@@ -276,7 +276,7 @@ namespace EldaVio.Fragments
                 else
                 {
                     // The second argument is passed through as it stands.
-                    new AlertNotification(((Frame)Activity), "SYRONEX", "You must first select at least one area of treatment before you may continue.").ShowAlert();
+                    new AlertNotification(Activity, "SYRONEX", "You must first select at least one area of treatment before you may continue.").ShowAlert();
                 }
             }
             catch (Exception ex)
