@@ -142,9 +142,7 @@ namespace MobileFramework
                 WebData test = new WebData(10000);
                 // Path.Combine adds a separator when BaseAddress has no trailing slash.
                 System.Uri url = new System.Uri(System.IO.Path.Combine(Common.BaseAddress, "getdata?n=1"));
-                Byte[] data = null;
-                
-                data = test.DownloadData(url);
+                Byte[] data = test.DownloadData(url);
 
                 if (data == null) { return false; }
 

@@ -16,8 +16,7 @@ namespace MobileFramework
                 MD5CryptoServiceProvider hashMD5 = new MD5CryptoServiceProvider();
                 byte[] byteHash, byteBuff;
 
-                String strTempKey = EncryptionKey;
-                byteHash = hashMD5.ComputeHash(System.Text.Encoding.ASCII.GetBytes(strTempKey));
+                byteHash = hashMD5.ComputeHash(System.Text.Encoding.ASCII.GetBytes(EncryptionKey));
                 hashMD5 = null;
                 DES.Key = byteHash;
                 DES.Mode = CipherMode.ECB;
@@ -40,8 +39,7 @@ namespace MobileFramework
                 MD5CryptoServiceProvider hashMD5 = new MD5CryptoServiceProvider();
                 byte[] byteHash, byteBuff;
 
-                String strTempKey = EncryptionKey;
-                byteHash = hashMD5.ComputeHash(System.Text.Encoding.ASCII.GetBytes(strTempKey));
+                byteHash = hashMD5.ComputeHash(System.Text.Encoding.ASCII.GetBytes(EncryptionKey));
                 hashMD5 = null;
                 DES.Key = byteHash;
                 DES.Mode = CipherMode.ECB;

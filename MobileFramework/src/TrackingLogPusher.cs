@@ -153,9 +153,8 @@ namespace MobileFramework
                 //must initialize if the file does not exists
                 if (!File.Exists(logFile))
                 {
-                    string filetext = "";
                     StreamWriter sw = new StreamWriter(logFile);
-                    sw.Write(filetext);
+                    sw.Write("");
                     sw.Flush();
                     sw.Close();
                 }
@@ -215,9 +214,8 @@ namespace MobileFramework
                 string[] logLines = text.Split('\n');
 
                 //reset the tracking log file
-                string emptytext = "";
                 StreamWriter sw = new StreamWriter(logFile);
-                sw.Write(emptytext);
+                sw.Write("");
                 sw.Flush();
                 sw.Close();
 

@@ -306,12 +306,11 @@ namespace EldaVio.Fragments
             {
 				// Renders the gesture view at its current position and scale into a bitmap the
 				// size of the screen; that rendering replaces the stored before-photo.
-				View v = this.vwChosenPhoto;
 				// ARGB_8888 uses 4 bytes per pixel, so a 720x1280 screen needs about 3.7 MB for
 				// this bitmap.
 				Bitmap bitmap = Bitmap.CreateBitmap(FrameworkModel.ScreenWidth, FrameworkModel.ScreenHeight, Bitmap.Config.Argb8888);
 				Canvas canvas = new Canvas(bitmap);
-				v.Draw(canvas);
+				this.vwChosenPhoto.Draw(canvas);
 				FrameworkModel.VisualizerBeforePhoto = ImageHelper.BitmapToByte(bitmap);
 
 				bitmap.Recycle();

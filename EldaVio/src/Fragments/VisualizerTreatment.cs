@@ -438,7 +438,6 @@ namespace EldaVio.Fragments
 				// InitializeSaveLabels.
 				BeforeLevelAfter.Visibility = ViewStates.Visible;
 				TextView LevelMarker = FragmentView.FindViewById<TextView> (Resource.Id.levelmarker);
-				View v1 = ImageLayout;
 				Bitmap b = Bitmap.CreateBitmap (FrameworkModel.ScreenWidth, FrameworkModel.ScreenHeight, Bitmap.Config.Argb8888);
 				Canvas c = new Canvas (b);
 
@@ -450,28 +449,28 @@ namespace EldaVio.Fragments
 				// The label and level are set before Draw, so the capture shows them. This also
 				// reports a page view for each level.
 				LevelSwitcher (0);
-				v1.Draw (c);
+				ImageLayout.Draw (c);
 
 				// Open a Stream and write the image to the specified directory
 				Android.Provider.MediaStore.Images.Media.InsertImage (this.Activity.ContentResolver, b, "", "");
 				BeforeLevelAfter.Text = "Level 1 Correction";
 				LevelMarker.Visibility = ViewStates.Visible;
 				LevelSwitcher (1);
-				v1.Draw (c);
+				ImageLayout.Draw (c);
 
 				// Open a Stream and write the image to the specified directory
 				Android.Provider.MediaStore.Images.Media.InsertImage (this.Activity.ContentResolver, b, "", "");
 				BeforeLevelAfter.Text = "Level 2 Correction";
 				LevelMarker.Visibility = ViewStates.Visible;
 				LevelSwitcher (2);
-				v1.Draw (c);
+				ImageLayout.Draw (c);
 
 				// Open a Stream and write the image to the specified directory
 				Android.Provider.MediaStore.Images.Media.InsertImage (this.Activity.ContentResolver, b, "", "");
 				BeforeLevelAfter.Text = "Level 3 Correction";
 				LevelMarker.Visibility = ViewStates.Visible;
 				LevelSwitcher (3);
-				v1.Draw (c);
+				ImageLayout.Draw (c);
 
 				// Open a Stream and write the image to the specified directory
 				Android.Provider.MediaStore.Images.Media.InsertImage (this.Activity.ContentResolver, b, "", "");
