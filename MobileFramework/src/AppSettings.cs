@@ -165,7 +165,7 @@ namespace MobileFramework
                 var XMLDoc = XDocument.Load(CurrentAppSettingsFile);
 
                 var settings = from setting in XMLDoc.Descendants("Setting")
-                               where setting.Element("SettingName").Value.Equals(pSettingName.ToString())
+                               where setting.Element("SettingName").Value.Equals(pSettingName)
                                select new Setting
                                {
                                    SettingName = setting.Element("SettingName").Value,
@@ -197,7 +197,7 @@ namespace MobileFramework
                 var xmlDoc = XDocument.Load(CurrentAppSettingsFile);
 
                 var setting = from s in xmlDoc.Descendants("Setting")
-                              where s.Element("SettingName").Value.Equals(pSettingName.ToString())
+                              where s.Element("SettingName").Value.Equals(pSettingName)
                               select new Setting
                               {
                                   SettingName = s.Element("SettingName").Value,
@@ -231,7 +231,7 @@ namespace MobileFramework
                 var xmlDoc = XDocument.Load(appsettingsfile);
 
                 var setting = from s in xmlDoc.Descendants("Setting")
-                              where s.Element("SettingName").Value.Equals(pSettingName.ToString())
+                              where s.Element("SettingName").Value.Equals(pSettingName)
                               select new Setting
                               {
                                   SettingName = s.Element("SettingName").Value,

@@ -163,7 +163,7 @@ namespace MobileFramework
                 // The local part and each domain label must start and end with a letter or digit.
                 // The final label must be 2 to 9 letters.
                 string pattern = @"^([0-9a-zA-Z]([-\.\w]*[0-9a-zA-Z])?@([0-9a-zA-Z][-\w]*[0-9a-zA-Z]\.)+[a-zA-Z]{2,9})$";
-                lReturn = Regex.IsMatch(@pEmailAddress, pattern);
+                lReturn = Regex.IsMatch(pEmailAddress, pattern);
             }
             catch (Exception ex)
             {
