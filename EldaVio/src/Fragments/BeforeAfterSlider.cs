@@ -41,9 +41,9 @@ namespace EldaVio.Fragments
 			
 			FragmentView.FindViewById<Button>(Resource.Id.btnHome).Click += btnHome_Click;
 			FragmentView.FindViewById<Button>(Resource.Id.btnBack).Click += btnBack_Click;
-			ViewGroup mContainerView = (ViewGroup)FragmentView.FindViewById<RelativeLayout>(Resource.Id.imagescontainer);
-			ViewGroup mBeforeView = (ViewGroup)FragmentView.FindViewById<FrameLayout>(Resource.Id.beforebutton);
-			ViewGroup mAfterView = (ViewGroup)FragmentView.FindViewById<FrameLayout>(Resource.Id.afterbutton);
+			ViewGroup mContainerView = FragmentView.FindViewById<RelativeLayout>(Resource.Id.imagescontainer);
+			ViewGroup mBeforeView = FragmentView.FindViewById<FrameLayout>(Resource.Id.beforebutton);
+			ViewGroup mAfterView = FragmentView.FindViewById<FrameLayout>(Resource.Id.afterbutton);
 			// The handler receives the container, both buttons, both photos, the application
 			// context and the "beforeafter" key.
 			mContainerView.SetOnTouchListener(new ImageSliderHandler(mContainerView, mBeforeView, mAfterView,
@@ -145,7 +145,7 @@ namespace EldaVio.Fragments
 						FragmentView.FindViewById<RelativeLayout>(Resource.Id.photoafter).SetBackgroundDrawable(Drawable.CreateFromStream(after, null));
 					}
 				}
-				ViewGroup mContainerView = (ViewGroup)FragmentView.FindViewById<RelativeLayout>(Resource.Id.imagescontainer);
+				ViewGroup mContainerView = FragmentView.FindViewById<RelativeLayout>(Resource.Id.imagescontainer);
 				FrameLayout.LayoutParams mlpCont = (FrameLayout.LayoutParams)mContainerView.LayoutParameters;
 				// Clears the container margins so the images start at the left edge of the screen.
 				mlpCont.SetMargins(0, 0, 0, 0);
