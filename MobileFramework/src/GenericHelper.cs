@@ -10,49 +10,34 @@ namespace MobileFramework
 
         public static string QueryStringEncrypt(string stringToEncrypt)
         {
-            try
-            {
-                TripleDESCryptoServiceProvider DES = new TripleDESCryptoServiceProvider();
-                MD5CryptoServiceProvider hashMD5 = new MD5CryptoServiceProvider();
-                byte[] byteHash, byteBuff;
+            TripleDESCryptoServiceProvider DES = new TripleDESCryptoServiceProvider();
+            MD5CryptoServiceProvider hashMD5 = new MD5CryptoServiceProvider();
+            byte[] byteHash, byteBuff;
 
-                byteHash = hashMD5.ComputeHash(System.Text.Encoding.ASCII.GetBytes(EncryptionKey));
-                hashMD5 = null;
-                DES.Key = byteHash;
-                DES.Mode = CipherMode.ECB;
+            byteHash = hashMD5.ComputeHash(System.Text.Encoding.ASCII.GetBytes(EncryptionKey));
+            hashMD5 = null;
+            DES.Key = byteHash;
+            DES.Mode = CipherMode.ECB;
 
-                byteBuff = System.Text.Encoding.ASCII.GetBytes(stringToEncrypt);
-                return Convert.ToBase64String(DES.CreateEncryptor().TransformFinalBlock(byteBuff, 0, byteBuff.Length));
-            }
-            catch (Exception)
-            {
-                throw;
-            }
+            byteBuff = System.Text.Encoding.ASCII.GetBytes(stringToEncrypt);
+            return Convert.ToBase64String(DES.CreateEncryptor().TransformFinalBlock(byteBuff, 0, byteBuff.Length));
         }
 
         public static string QueryStringDecrypt(string stringToDecrypt)
         {
-            int inputByteArrayLength = stringToDecrypt.Length;
-            try
-            {
-                TripleDESCryptoServiceProvider DES = new TripleDESCryptoServiceProvider();
-                MD5CryptoServiceProvider hashMD5 = new MD5CryptoServiceProvider();
-                byte[] byteHash, byteBuff;
+            TripleDESCryptoServiceProvider DES = new TripleDESCryptoServiceProvider();
+            MD5CryptoServiceProvider hashMD5 = new MD5CryptoServiceProvider();
+            byte[] byteHash, byteBuff;
 
-                byteHash = hashMD5.ComputeHash(System.Text.Encoding.ASCII.GetBytes(EncryptionKey));
-                hashMD5 = null;
-                DES.Key = byteHash;
-                DES.Mode = CipherMode.ECB;
+            byteHash = hashMD5.ComputeHash(System.Text.Encoding.ASCII.GetBytes(EncryptionKey));
+            hashMD5 = null;
+            DES.Key = byteHash;
+            DES.Mode = CipherMode.ECB;
 
-                byteBuff = Convert.FromBase64String(stringToDecrypt);
-                string plaintext = Encoding.ASCII.GetString(DES.CreateDecryptor().TransformFinalBlock(byteBuff, 0, byteBuff.Length));
-                DES = null;
-                return plaintext;
-            }
-            catch (Exception)
-            {
-                throw;
-            }
+            byteBuff = Convert.FromBase64String(stringToDecrypt);
+            string plaintext = Encoding.ASCII.GetString(DES.CreateDecryptor().TransformFinalBlock(byteBuff, 0, byteBuff.Length));
+            DES = null;
+            return plaintext;
         }
 
         public static string URLSafeEncoder(string url)
