@@ -21,8 +21,8 @@ namespace EldaVio.Fragments
     {
         #region Variable Declarations
         /// <summary>
-        /// Static and overwritten on every OnCreateView; the background work in
-        /// SendAskYourDoctorEmail reads the email text through this field.
+        /// Static and overwritten on every OnCreateView; the outcome of SendAskYourDoctorEmail's
+        /// request reaches the email box through this field.
         /// </summary>
         static View FragmentView;
         #endregion
