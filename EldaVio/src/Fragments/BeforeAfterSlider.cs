@@ -47,8 +47,8 @@ namespace EldaVio.Fragments
 			// The handler receives the container, both buttons, both photos, the application
 			// context and the "beforeafter" key.
 			mContainerView.SetOnTouchListener(new ImageSliderHandler(mContainerView, mBeforeView, mAfterView,
-				(RelativeLayout)FragmentView.FindViewById<RelativeLayout>(Resource.Id.photobefore),
-				(RelativeLayout)FragmentView.FindViewById<RelativeLayout>(Resource.Id.photoafter), Activity.ApplicationContext, "beforeafter"));
+				FragmentView.FindViewById<RelativeLayout>(Resource.Id.photobefore),
+				FragmentView.FindViewById<RelativeLayout>(Resource.Id.photoafter), Activity.ApplicationContext, "beforeafter"));
 
 			return FragmentView;
 		}
